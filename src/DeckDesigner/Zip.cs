@@ -1,0 +1,41 @@
+using Ionic.Utils.Zip;
+using System.IO;
+
+namespace DeckDesigner
+{
+    /// <summary>
+    /// Thin wrapper that builds a new zip archive at a fixed path. Nothing is written until Close
+    /// saves it.
+    /// </summary>
+    class Zip
+    {
+        ZipFile myZip;
+
+        public Zip(string filename)
+        {
+            // Any existing file at this path is removed first, so export always overwrites.
+            File.Delete(filename);
+            myZip = new ZipFile(filename);
+        }
+
+        public void AddFile(string file)
+        {
+            myZip.AddFile(file);
+        }
+
+        public void AddMemory(string name, byte[] mem)
+        {
+            AddMemory(name, "", mem);
+        }
+
+        public void AddMemory(string name, string dir, byte[] mem)
+        {
+            myZip.AddFileStream(name, dir, new MemoryStream(mem));
+        }
+
+        public void Close()
+        {
+            myZip.Save();
+        }
+    }
+}
