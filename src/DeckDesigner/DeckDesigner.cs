@@ -19,10 +19,10 @@ namespace DeckDesigner
 #region Zip Support
 	internal class Unzip
 	{
-		private Ionic.Utils.Zip.ZipFile myZip;
+		private Ionic.Zip.ZipFile myZip;
 		public Unzip (string filename)
 		{
-			myZip = new Ionic.Utils.Zip.ZipFile (filename);
+			myZip = new Ionic.Zip.ZipFile (filename);
 		}
 		/// <summary>
 		/// Reads every entry fully into memory, keyed by its name within the archive; memory use is
@@ -31,9 +31,9 @@ namespace DeckDesigner
 		public Dictionary<string, byte []> GetAll ()
 		{
 			Dictionary<string, byte []> d = new Dictionary<string, byte []> ();
-			System.Collections.Generic.IEnumerator<Ionic.Utils.Zip.ZipEntry> ex = myZip.GetEnumerator ();
+			System.Collections.Generic.IEnumerator<Ionic.Zip.ZipEntry> ex = myZip.GetEnumerator ();
 			while (ex.MoveNext ()) {
-                Ionic.Utils.Zip.ZipEntry z = ex.Current;
+                Ionic.Zip.ZipEntry z = ex.Current;
 				string name = z.FileName;
 				// Dictionary.Add throws on a duplicate key, so an archive holding two entries with
 				// the same FileName makes the whole call fail.
@@ -42,12 +42,12 @@ namespace DeckDesigner
 			return d;
 		}
 
-		private byte [] GetMemory (string name, Int32 size)
+		private byte [] GetMemory (string name, long size)
 		{
 		    // The initial capacity is only a hint; it avoids regrowth when the size matches the
 		    // extracted data.
-		    MemoryStream ms = new MemoryStream (size);
-			myZip.Extract (name, ms);
+		    MemoryStream ms = new MemoryStream ((int)size);
+			myZip [name].Extract (ms);
 			// GetBuffer returns the whole underlying array, not just the written bytes, so its
 			// length is the stream capacity and can exceed the entry's data when UncompressedSize
 			// is smaller than what was extracted or the stream grew.

@@ -17,5 +17,20 @@ namespace DeckDesigner
 		{
 			return this.szImage + " (" + iImage + ")";
 		}
+
+		/// <summary>
+		/// Two choices are equal when they name the same image, so that a grid can tell that a
+		/// choice it set has taken.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			ImageChoice other = obj as ImageChoice;
+			return other != null && other.iImage == iImage && other.szImage == szImage;
+		}
+
+		public override int GetHashCode()
+		{
+			return iImage;
+		}
 	}
 }

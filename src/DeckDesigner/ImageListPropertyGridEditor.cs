@@ -21,7 +21,9 @@ namespace DeckDesigner
 		/// </summary>
 		public override void PaintValue(PaintValueEventArgs e)
 		{
-			TemplateImageList list = SourceTypeHelper.GetImageListForContext(e.Context);
+			// Mono's grid paints values without a context; the list is then the one holding the key.
+			TemplateImageList list = e.Context != null ?
+				SourceTypeHelper.GetImageListForContext(e.Context) : SourceTypeHelper.GetImageListForKey(e.Value as string);
 				
 			string val = "";
 			if( e.Value is int && list != null )

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
@@ -10,19 +11,13 @@ namespace DeckDesigner
 	public class SourceTypeHelper
 	{
 		/// <summary>
-		/// The property name is taken from the grid entry's ToString text, which is the internal
-		/// type name followed by one character and then the label.
+		/// The property name is the grid entry's label, the display name of its descriptor.
 		/// </summary>
 		public static TemplateImageList GetImageListForContext(ITypeDescriptorContext context)
 		{
-			// context.toString returns
-			//  System.Windows.Forms.PropertyGridInternal.PropertyDescriptorGridEntry0
-
 			TemplateDeck d = TemplateDeck.GetTemplateDeck();
 			TemplateFace f = d.GetSelectedFace(TemplateConfiguration.GetCurrentFace());
-			string sValue = context.ToString();
-			string strip = "System.Windows.Forms.PropertyGridInternal.PropertyDescriptorGridEntry";
-			string label = sValue.Substring( strip.Length + 1 );
+			string label = context.PropertyDescriptor.DisplayName;
 
 			TemplateImageList found = null;
 			foreach( TemplateProperty p in f.Properties )
@@ -45,13 +40,29 @@ namespace DeckDesigner
 			return found;
 		}
 
+		/// <summary>
+		/// The image list of the current face, or of the Damage face, that holds the key, or null.
+		/// </summary>
+		public static TemplateImageList GetImageListForKey(string key)
+		{
+			TemplateDeck d = TemplateDeck.GetTemplateDeck();
+			TemplateFace f = d.GetSelectedFace(TemplateConfiguration.GetCurrentFace());
+			List<TemplateProperty> properties = new List<TemplateProperty>(f.Properties);
+			properties.AddRange(d.Damage.Properties);
+			foreach( TemplateProperty p in properties )
+			{
+				TemplateImageList list = p as TemplateImageList;
+				if( list != null && key != null && list.Images.ContainsKey(key) )
+				{
+					return list;
+				}
+			}
+			return null;
+		}
+
 		public static TemplateEnum GetEnumForContext(ITypeDescriptorContext context)
 		{
-			// context.toString returns
-			//  System.Windows.Forms.PropertyGridInternal.PropertyDescriptorGridEntry0
-			string sValue = context.ToString();
-			string strip = "System.Windows.Forms.PropertyGridInternal.PropertyDescriptorGridEntry";
-			string label = sValue.Substring( strip.Length + 1 );
+			string label = context.PropertyDescriptor.DisplayName;
 
 			return GetTemplateEnum(label);
 		}

@@ -141,6 +141,8 @@ namespace DeckDesigner
 
         public static void SetSelectedTemplate(string szTemplate)
         {
+            if (iniDynamic != null)
+                iniDynamic.IniWriteValue("Templates", "SelectedTemplate", szTemplate);
             TemplateDeck.ResetTemplateDeck();
         }
 

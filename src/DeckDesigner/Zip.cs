@@ -1,4 +1,4 @@
-using Ionic.Utils.Zip;
+using Ionic.Zip;
 using System.IO;
 
 namespace DeckDesigner
@@ -30,7 +30,7 @@ namespace DeckDesigner
 
         public void AddMemory(string name, string dir, byte[] mem)
         {
-            myZip.AddFileStream(name, dir, new MemoryStream(mem));
+            myZip.AddEntry((dir == "" ? "" : dir + "/") + name, new MemoryStream(mem));
         }
 
         public void Close()
