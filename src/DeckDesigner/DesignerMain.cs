@@ -159,15 +159,6 @@ namespace DeckDesigner
             return deck;
         }
 
-        private TemplateProperties DeckBack
-        {
-            get
-            {
-                TemplateProperties[] backs = this.BuildDeck(false).CardBacks;
-                return backs.Length > 0 ? backs[0] : null;
-            }
-        }
-
         private void SaveDeck(string file)
         {
             TemplateDeckDesign deck = this.BuildDeck(false);
@@ -364,7 +355,8 @@ namespace DeckDesigner
             dialog.DefaultExt = version == VassalVersion.Vassal2_3 ? "mdx" : "vmdx";
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                this.RunExport(new VassalExporter(version, this.DeckBack, this.BuildDeck(false), dialog.FileName).ExportDeck);
+                TemplateDeckDesign deck = this.BuildDeck(false);
+                this.RunExport(new VassalExporter(version, deck.CardBacks[0], deck, dialog.FileName).ExportDeck);
             }
         }
 
@@ -373,7 +365,8 @@ namespace DeckDesigner
             FolderBrowserDialog dialog = new FolderBrowserDialog();
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                VGExporter.ExportDeck(this.DeckBack, this.BuildDeck(false), dialog.SelectedPath);
+                TemplateDeckDesign deck = this.BuildDeck(false);
+                VGExporter.ExportDeck(deck.CardBacks[0], deck, dialog.SelectedPath);
                 this.RefreshCards();
             }
         }
