@@ -20,6 +20,11 @@ namespace DeckDesigner
 		private int iCard = 0;
 		private int iIndex = 0;
 		private int iTotal = 0;
+		/// <summary>
+		/// Images drawn on the pages. Mono writes a page's drawing only when the page ends, so
+		/// they are kept until the printing ends.
+		/// </summary>
+		private List<Image> drawn = new List<Image>();
 
 		public DeckDoc(TemplateDeckDesign deck)
 		{
@@ -70,6 +75,16 @@ namespace DeckDesigner
 			base.OnBeginPrint (e);
 		}
 
+		protected override void OnEndPrint(PrintEventArgs e)
+		{
+			base.OnEndPrint (e);
+			foreach (Image img in drawn)
+			{
+				img.Dispose();
+			}
+			drawn.Clear();
+		}
+
 		/// <summary>
 		/// http://www.codeproject.com/cs/miscctrl/CsUsingPrintDoc.asp
 		/// </summary>
@@ -103,6 +118,7 @@ namespace DeckDesigner
 				if (tp != null)
 				{
 					img = tp.GetCardImage(true, bDraft);
+					drawn.Add(img);
 					iCount = tp.Count;
 					if (!bBack && tp.Type == "Back")
 					{
@@ -127,10 +143,9 @@ namespace DeckDesigner
 							if (damages.Count == 2)
 							{
 								Image damImg = CardConverter.CreateDamageCard(damages, bDraft, iSpace);
-								Rectangle srcRect = new Rectangle(0, 0, damImg.Width, damImg.Height);
 								Rectangle destRect = new Rectangle(iLeft, iDamagePrintY, 488, 472);
-								e.Graphics.DrawImage(damImg, destRect, srcRect, GraphicsUnit.Pixel);
-								damImg.Dispose();
+								e.Graphics.DrawImage(damImg, destRect);
+								drawn.Add(damImg);
 								damages.Clear();
 								iDamagePrintY += destRect.Height + 50;
 							}
@@ -178,17 +193,16 @@ namespace DeckDesigner
 			if (damages.Count > 0)
 			{
 				Image damImg = CardConverter.CreateDamageCard(damages, bDraft, iSpace);
-				Rectangle srcRect = new Rectangle(0, 0, damImg.Width, damImg.Height);
 				Rectangle destRect = new Rectangle(iLeft, iDamagePrintY, 488, 472);
-				e.Graphics.DrawImage(damImg, destRect, srcRect, GraphicsUnit.Pixel);
-				damImg.Dispose();
+				e.Graphics.DrawImage(damImg, destRect);
+				drawn.Add(damImg);
 				damages.Clear();
 			}
 			// determine if last page
 			if (myDeck.Cards.Length > 0)
 			{
 				TemplateProperties tp = myDeck.Cards[myDeck.Cards.Length - 1];
-				if (iCard < myDeck.Cards.Length - 1 || (iCard == myDeck.Cards.Length - 1 && iIndex < tp.Count - 1))
+				if (iCard < myDeck.Cards.Length - 1 || (iCard == myDeck.Cards.Length - 1 && iIndex < tp.Count))
 				{
 					e.HasMorePages = true;
 				}

@@ -139,7 +139,7 @@ namespace DeckDesigner
             Graphics g = Graphics.FromImage(imgDeck);
             g.FillRectangle(Brushes.LightGray, 0, 0, 109, 150);
             g.Dispose();
-            imgDeck.Save(szOutDeckFile);
+            imgDeck.Save(szOutDeckFile, ImageFormat.Gif);
             
             // Return cards to the deck.
 

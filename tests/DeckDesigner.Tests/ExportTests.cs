@@ -141,6 +141,11 @@ namespace DeckDesigner.Tests
             {
                 Assert.True(File.Exists(Path.Combine(dir, name)), name);
             }
+            foreach (Match named in Regex.Matches(cfg, @"\[PcImage ([^\]]+\.gif)\]"))
+            {
+                using (Image gif = Image.FromFile(Path.Combine(dir, named.Groups[1].Value)))
+                    Assert.True(System.Drawing.Imaging.ImageFormat.Gif.Equals(gif.RawFormat), named.Groups[1].Value);
+            }
             Assert.Equal(new Size(218, 300), Image.FromFile(Path.Combine(dir, "Combat-Alice-1_1.gif")).Size);
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Drawing.Printing;
 using System.Reflection;
 using System.Windows.Forms;
 using DeckDesigner;
@@ -127,9 +128,89 @@ namespace DeckDesigner.Tests
             Assert.Equal(file, TemplateConfiguration.GetRecentFiles()[0]);
         }
 
-        private void Invoke(string method, string file)
+        /// <summary>
+        /// Apply to Cards, with cards 2 and 3 chosen in its list, gives them card 1's picture settings and
+        /// colours; card 4 keeps its own.
+        /// </summary>
+        [Fact]
+        public void ApplyToCardsCopiesTheShownCardOntoTheChosenCardsOnly()
         {
-            typeof(DesignerMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { file });
+            AddImage("a.png", Color.Red);
+            for (int i = 0; i < 4; i++)
+                Click("Add Card");
+            TemplateProperties shown = Cards()[1].Properties;
+            shown.ImageIndex = 1;
+            shown.Location = new PointF(12, -7);
+            shown.Zoom = 0.5f;
+            shown.LockImage = true;
+            shown.BackColor = Color.Yellow;
+            shown.SetColorProperty("Fill Color", new SerializableColor(Color.Red));
+            Cards()[4].Selected = false;
+            Cards()[1].Selected = true;
+            Timer answer = new Timer();
+            answer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (!(form is CardList))
+                        continue;
+                    answer.Stop();
+                    foreach (Control control in form.Controls)
+                    {
+                        if (control is ListView)
+                        {
+                            ((ListView)control).Items[1].Selected = true;
+                            ((ListView)control).Items[2].Selected = true;
+                        }
+                    }
+                    foreach (Control control in form.Controls)
+                    {
+                        if (control.Text == "OK")
+                            ((Button)control).PerformClick();
+                    }
+                    break;
+                }
+            };
+            answer.Start();
+
+            Click("Apply to Cards");
+
+            foreach (CardItem chosen in new CardItem[] { Cards()[2], Cards()[3] })
+            {
+                Assert.Equal(1, chosen.Properties.ImageIndex);
+                Assert.Equal(new PointF(12, -7), chosen.Properties.Location);
+                Assert.Equal(0.5f, chosen.Properties.Zoom);
+                Assert.True(chosen.Properties.LockImage);
+                Assert.Equal(Color.Yellow.ToArgb(), chosen.Properties.BackColor.ToArgb());
+                Assert.Equal("Red", chosen.Properties.GetColorProperty("Fill Color").Name);
+            }
+            TemplateProperties other = Cards()[4].Properties;
+            Assert.Equal(0, other.ImageIndex);
+            Assert.Equal(1f, other.Zoom);
+            Assert.False(other.LockImage);
+            Assert.Equal("SteelBlue", other.GetColorProperty("Fill Color").Name);
+        }
+
+        /// <summary>
+        /// File > Print's deck, eighteen cards and the back, fills two pages and puts the back on a third.
+        /// </summary>
+        [Fact]
+        public void APrintedDeckGivesTheBackAPageWhenTheCardsFillTheirPages()
+        {
+            for (int i = 0; i < 18; i++)
+                Click("Add Card");
+            DeckDoc doc = new DeckDoc((TemplateDeckDesign)Invoke("BuildDeck", true));
+            PreviewPrintController preview = new PreviewPrintController();
+            doc.PrintController = preview;
+
+            doc.Print();
+
+            Assert.Equal(3, preview.GetPreviewPageInfo().Length);
+        }
+
+        private object Invoke(string method, object argument)
+        {
+            return typeof(DesignerMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { argument });
         }
     }
 }
