@@ -28,6 +28,7 @@ namespace DeckDesigner
                 g.DrawString(szLabel, fnt, Brushes.Black, pnt);
             else
                 g.DrawString(szLabel, fnt, Brushes.White, pnt);
+            fnt.Dispose();
         }
 
         /// <summary>
@@ -60,6 +61,7 @@ namespace DeckDesigner
                     y -= 55;
                 }
                 g.DrawImage(cardImage, x, y, cardImage.Width, cardImage.Height);
+                cardImage.Dispose();
                 y += iGapY + iHeight;
             }
             // The strip across the top card is only drawn when at least one card exists; an empty
@@ -74,7 +76,8 @@ namespace DeckDesigner
                 g.DrawImage((Image)bmpCorner, rct, rctSrc, GraphicsUnit.Pixel);
                 Color c = damageCards[0].GetColorProperty("Fill Color").GetColor();
                 c = Color.FromArgb(100, c);
-                g.FillRectangle(new SolidBrush(c), rct);
+                using (SolidBrush brush = new SolidBrush(c))
+                    g.FillRectangle(brush, rct);
                 //if top card has an ability
                 if (ability != 0)
                 {
@@ -115,7 +118,8 @@ namespace DeckDesigner
                     g.DrawImage(bmpCorner, rct);
                     Color c = tp.GetColorProperty("Fill Color").GetColor();
                     c = Color.FromArgb(100, c);
-                    g.FillRectangle(new SolidBrush(c), rct);
+                    using (SolidBrush brush = new SolidBrush(c))
+                        g.FillRectangle(brush, rct);
                     Bitmap bmpBottomCorner = new Bitmap(szPath + System.IO.Path.DirectorySeparatorChar + "hp-right-border.gif");
                     g.DrawImage(bmpBottomCorner, rct);
                     bmpBottomCorner.Dispose();
@@ -185,12 +189,15 @@ namespace DeckDesigner
                     }
                     bmpVertBottom.Dispose();
                 }
+                if (cardImage != null)
+                    cardImage.Dispose();
 
                 y -= (iHeight + iGapY);
             }
 
 
             bmpCorner.Dispose();
+            g.Dispose();
             return bmp;
         }
 

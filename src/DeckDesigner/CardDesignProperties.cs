@@ -570,6 +570,7 @@ namespace DeckDesigner
 				g.DrawImage(image, iBorder/2, iBorder/2, image.Width, image.Height);
 	
 				g.Dispose();
+				image.Dispose();
 				return b;
 			}
 			catch (Exception ex)

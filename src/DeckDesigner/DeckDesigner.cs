@@ -48,14 +48,12 @@ namespace DeckDesigner
 		    // extracted data.
 		    MemoryStream ms = new MemoryStream ((int)size);
 			myZip [name].Extract (ms);
-			// GetBuffer returns the whole underlying array, not just the written bytes, so its
-			// length is the stream capacity and can exceed the entry's data when UncompressedSize
-			// is smaller than what was extracted or the stream grew.
-			return ms.GetBuffer ();
+			// ToArray gives just the extracted bytes, whatever the stream's capacity.
+			return ms.ToArray ();
 		}
 		public void Close ()
 		{
-			// Only drops the reference; nothing here disposes the archive.
+			myZip.Dispose ();
 			myZip = null;
 		}
 	}
@@ -449,8 +447,8 @@ namespace OrderedPropertyGrid
             PropertyDescriptor p2 = (o2 as PropertyDescriptor);
             PropertyOrderAttribute p1Order = (PropertyOrderAttribute)p1.Attributes[typeof(PropertyOrderAttribute)];
             PropertyOrderAttribute p2Order = (PropertyOrderAttribute)p2.Attributes[typeof(PropertyOrderAttribute)];
-            // When either side lacks PropertyOrderAttribute the pair counts as equal, so such
-            // properties keep no defined position relative to ranked ones.
+            // Properties without PropertyOrderAttribute come after the ranked ones, among
+            // themselves equal.
             if (p1Order != null && p2Order != null)
             {
                 if (p1Order.Order == p2Order.Order)
@@ -462,6 +460,14 @@ namespace OrderedPropertyGrid
                 {
                     return p1Order.Order.CompareTo(p2Order.Order);
                 }
+            }
+            else if (p1Order != null)
+            {
+                return -1;
+            }
+            else if (p2Order != null)
+            {
+                return 1;
             }
             else
             {

@@ -43,6 +43,7 @@ namespace DeckDesigner
 			PrintPreviewDialog doc = new PrintPreviewDialog();
 			doc.Document = this;
 			doc.ShowDialog();
+			doc.Dispose();
 		}
 
         public Bitmap ResizeBitmap(Bitmap b, int nWidth, int nHeight)
@@ -202,7 +203,7 @@ namespace DeckDesigner
 			if (myDeck.Cards.Length > 0)
 			{
 				TemplateProperties tp = myDeck.Cards[myDeck.Cards.Length - 1];
-				if (iCard < myDeck.Cards.Length - 1 || (iCard == myDeck.Cards.Length - 1 && iIndex < tp.Count))
+				if (iCard < myDeck.Cards.Length - 1 || (iCard == myDeck.Cards.Length - 1 && iIndex < (tp == null ? 1 : tp.Count)))
 				{
 					e.HasMorePages = true;
 				}

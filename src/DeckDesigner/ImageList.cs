@@ -247,9 +247,9 @@ using System.Windows.Forms;
 				}
 				catch (Exception ex)
 				{
-					// If creating the item fails, nothing is added to either list; the message
-					// only goes to the console.
-					Console.WriteLine(ex.Message);
+					// If creating the item fails, nothing is added to either list, and the user is
+					// told why.
+					MessageBox.Show(this, ex.Message);
 				}
             }
         }
@@ -305,13 +305,13 @@ using System.Windows.Forms;
                 ImageListItem ctlItem = 
 					this.listImages.SelectedItems[0] as ImageListItem;
 
-                // The file is written through Image.Save(path); the Format column value is not
-                // consulted here.
+                // The file is written as the JPEG that the dialog's filter names; the Format
+                // column value is not consulted here.
                 if(this.saveFileDialog1.ShowDialog(this) == 
                     DialogResult.OK)
                 {
                     Image img = ctlItem.image;
-                    img.Save(this.saveFileDialog1.FileName);
+                    img.Save(this.saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }                
             }
         }

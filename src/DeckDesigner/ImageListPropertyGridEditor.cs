@@ -32,7 +32,7 @@ namespace DeckDesigner
 			}
 			else
 			{
-				val = (string)e.Value;
+				val = e.Value as string;
 			}
 
 			if( val == "" && list != null)

@@ -82,9 +82,10 @@ namespace DeckDesigner
                     imageDicts[i] = new InvoicePDF.ImageDict(quality);
                 }
                 InvoicePDF.ImageDict cardBackDict = null;
+                List<InvoicePDF.ImageDict> cardBackDicts = new List<InvoicePDF.ImageDict>();
                 if (deck.CardBacks.Length > 0)
                 {
-                    // Assume that there's only one type of card back.
+                    // The first back's image; each later back gets its own below.
                     cardBackDict = new InvoicePDF.ImageDict(quality);
                 }
                 CheckForAbort(callback);
@@ -120,6 +121,7 @@ namespace DeckDesigner
                             content.SetStream(PageImage.ShowImage("IPC" + (totalPieces + 1),
                                 PageWidth - pdfChar.Width - 10, heightpos, pdfChar.Width, pdfChar.Height));
                             heightpos -= pdfChar.Height + 20;
+                            pdfChar.Dispose();
                             totalPieces++;
                         }
                     }
@@ -176,8 +178,8 @@ namespace DeckDesigner
                     callback.StepTo(i);
                 }
                 // Closes a partly filled last page. When the count is an exact multiple of nine,
-                // that page was already closed inside the loop and the fresh empty page is left
-                // unused.
+                // that page was already closed inside the loop, and the fresh empty page is used
+                // by the backs or never written.
                 if (count % (col * row) != 0)
                 {
                     content.SetStream("Q" + "\r\n");
@@ -196,10 +198,17 @@ namespace DeckDesigner
                 heightpos2 = heightposOrig;
                 foreach (TemplateProperties card in deck.CardBacks)
                 {
+                    // The previous back closed its sheet, so this back starts a sheet and an image
+                    // of its own.
+                    if (count == cardsPerPage)
+                    {
+                        CreateNewPage(pageTreeDict, TimesRoman, out page, out content);
+                        cardBackDict = new InvoicePDF.ImageDict(quality);
+                        count = 0;
+                    }
+                    cardBackDicts.Add(cardBackDict);
                     Image img = card.GetCardImage(true, false, IsHqResample);
-                    // Every back reuses the single cardBackDict under the name "I11". Each back
-                    // overwrites the previous image, so only the last back's image is written to
-                    // the file.
+                    // Each back's image is named "I11" on its own sheet.
                     cardBackDict.CreateImageDict("I" + (cardsPerPage + 2), img);
                     page.AddImageResource(cardBackDict.PDFImageName, cardBackDict, content.objectNum);
                     for (int j = 0; j < cardsPerPage; j++)
@@ -246,6 +255,7 @@ namespace DeckDesigner
                 foreach (InvoicePDF.PageDict p in pages)
                 {
                     CheckForAbort(callback);
+                    pageTreeDict.AddPage(p.objectNum);
                     fsPdf.Write(p.GetPageDict(fsPdf.Length, ref length), 0, length);
                 }
                 foreach (InvoicePDF.ContentDict c in contents)
@@ -276,8 +286,8 @@ namespace DeckDesigner
                     CheckForAbort(callback);
                     fsPdf.Write(i.GetImageDict(fsPdf.Length, ref length), 0, length);
                 }
-                if (deck.CardBacks.Length > 0)
-                    fsPdf.Write(cardBackDict.GetImageDict(fsPdf.Length, ref length), 0, length);
+                foreach (InvoicePDF.ImageDict i in cardBackDicts)
+                    fsPdf.Write(i.GetImageDict(fsPdf.Length, ref length), 0, length);
                 CheckForAbort(callback);
                 fsPdf.Write(infoDict.GetInfoDict(fsPdf.Length, ref length), 0, length);
                 fsPdf.Write(util.CreateXrefTable(fsPdf.Length, ref length), 0, length);
@@ -315,8 +325,8 @@ namespace DeckDesigner
         }
 
         /// <summary>
-        /// Each page shares the single font dictionary and is registered with the page tree as soon
-        /// as it is created.
+        /// Each page shares the single font dictionary. It joins the page tree only when it is
+        /// written, so a page left unused is not listed.
         /// </summary>
         private static void CreateNewPage(InvoicePDF.PageTreeDict pageTreeDict,
             InvoicePDF.FontDict TimesRoman,
@@ -328,7 +338,6 @@ namespace DeckDesigner
             InvoicePDF.PageSize pageSize = new InvoicePDF.PageSize(PageWidth, PageHeight);
             pageSize.SetMargins(10, 10, 10, 10);
             page.CreatePage(pageTreeDict.objectNum, pageSize);
-            pageTreeDict.AddPage(page.objectNum);
             page.AddResource(TimesRoman, content.objectNum);
         }
 
@@ -369,6 +378,7 @@ namespace DeckDesigner
                 gMyImage.DrawImage(image,
                     new RectangleF((80 - w) / 2, (80 - h) / 2, w, h),
                     new RectangleF(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);
+                image.Dispose();
             }
 
 

@@ -68,9 +68,7 @@ namespace DeckDesigner
 		}
 
 		/// <summary>
-		/// Searches face properties and all subtype properties; the last match wins, and the
-		/// subtype scan repeats once for each face property, so a face with no properties finds
-		/// nothing.
+		/// Searches face properties and then all subtype properties; the last match wins.
 		/// </summary>
 		public static TemplateEnum GetTemplateEnum(string label)
 		{
@@ -84,15 +82,15 @@ namespace DeckDesigner
 				{
 					found = p as TemplateEnum;
 				}
+			}
 
-				foreach( TemplateSubtype s in f.Subtypes )
+			foreach( TemplateSubtype s in f.Subtypes )
+			{
+				foreach( TemplateProperty sp in s.Properties )
 				{
-					foreach( TemplateProperty sp in s.Properties )
+					if( sp.Name == label )
 					{
-						if( sp.Name == label )
-						{
-							found = sp as TemplateEnum;
-						}
+						found = sp as TemplateEnum;
 					}
 				}
 			}

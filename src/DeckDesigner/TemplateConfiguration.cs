@@ -70,12 +70,13 @@ namespace DeckDesigner
         }
 
         /// <summary>
-        /// When GetTemplateDirectory returns "", this lists a path relative to the working
-        /// directory rather than the template folder.
+        /// When GetTemplateDirectory returns "", there is no template folder and so no template.
         /// </summary>
         public static string[] GetTemplateDirectories()
         {
             string sTemplateDirectory = GetTemplateDirectory();
+            if (sTemplateDirectory == "")
+                return new string[0];
             return Directory.GetDirectories(sTemplateDirectory);
         }
 

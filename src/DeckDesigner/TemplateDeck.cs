@@ -133,7 +133,7 @@ namespace DeckDesigner
         public TemplateFace Damage = new TemplateFace();
 
         /// <summary>
-        /// Any failure while loading is only written to the console. The deck keeps whatever was
+        /// Any failure while loading is shown to the user. The deck keeps whatever was
         /// read before the failure, and every field after it stays at its initial value. For
         /// example, a missing DamageTemplate makes ReadTemplateFace throw on null, and Damage
         /// remains an empty TemplateFace.
@@ -189,7 +189,7 @@ namespace DeckDesigner
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                System.Windows.Forms.MessageBox.Show("The template " + FileName + " could not be loaded: " + ex.Message);
             }
         }
 

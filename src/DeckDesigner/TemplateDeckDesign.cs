@@ -162,12 +162,17 @@ namespace DeckDesigner {
         if (value == null) return;
         byte[][] givenImg = (byte[][])value;
         listImages.Clear();
+        listFormats.Clear();
         for (int i = 0; i < givenImg.Length; i++) {
           // The stream is left open because a GDI+ Bitmap built from a stream needs that stream
           // for as long as the image is in use.
           MemoryStream tmpStream = new MemoryStream(givenImg[i]);
           Image tmpImg = new Bitmap(tmpStream);
           listImages.Add(tmpImg);
+          // The format is read back from the stored data, named as the getter above names it.
+          ImageFormat format = tmpImg.RawFormat;
+          listFormats.Add(format.Equals(ImageFormat.Gif) ? "GIF" : format.Equals(ImageFormat.Bmp) ? "BMP" :
+            format.Equals(ImageFormat.Png) ? "PNG" : "JPG");
         }
       }
     }

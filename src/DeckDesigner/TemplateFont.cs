@@ -30,6 +30,7 @@ namespace DeckDesigner
 		public string Size = "0";
 		public FontStyle Style = FontStyle.Regular;
 		PrivateFontCollection pfc = null;
+		IntPtr data = IntPtr.Zero;
 		#endregion
 		
 		
@@ -50,11 +51,20 @@ namespace DeckDesigner
 
 				pfc = new PrivateFontCollection();
 				// AddMemoryFont needs unmanaged memory, so the file bytes are copied out before
-				// the call.
-				IntPtr data = Marshal.AllocHGlobal( Marshal.SizeOf(typeof(byte)) * fontdata.Length );
+				// the call. The collection reads that memory as long as it lives, so it is freed
+				// only with the collection.
+				data = Marshal.AllocHGlobal( Marshal.SizeOf(typeof(byte)) * fontdata.Length );
 				Marshal.Copy(fontdata, 0, data, fontdata.Length );
 								
 				pfc.AddMemoryFont( data, fontdata.Length );
+			}
+		}
+
+		~TemplateFont()
+		{
+			if( pfc != null )
+			{
+				pfc.Dispose();
 				Marshal.FreeHGlobal(data);
 			}
 		}

@@ -688,10 +688,10 @@ namespace DeckDesigner
         }
 
         /// <summary>
-        /// Finds the choice list for the enum in a slot by scanning the current face. Each face
-        /// property is checked first, and then, inside that same step, every subtype's properties.
-        /// A match is cast to TemplateEnum, so the name must belong to an enum definition. Returns
-        /// null when nothing matches.
+        /// Finds the choice list for the enum in a slot by scanning the current face. The face's
+        /// properties are checked first, and then every subtype's properties. A match is cast to
+        /// TemplateEnum, so the name must belong to an enum definition. Returns null when nothing
+        /// matches.
         /// </summary>
         private List<string> GetEnum(int index)
         {
@@ -702,13 +702,13 @@ namespace DeckDesigner
             {
                 if (p.Name == name)
                     return ((TemplateEnum)p).Choices;
-                foreach (TemplateSubtype subp in face.Subtypes)
+            }
+            foreach (TemplateSubtype subp in face.Subtypes)
+            {
+                foreach (TemplateProperty subpp in subp.Properties)
                 {
-                    foreach (TemplateProperty subpp in subp.Properties)
-                    {
-                        if (subpp.Name == name)
-                            return ((TemplateEnum)subpp).Choices;
-                    }
+                    if (subpp.Name == name)
+                        return ((TemplateEnum)subpp).Choices;
                 }
             }
 
@@ -1899,20 +1899,30 @@ namespace DeckDesigner
             Count = p.Count;
             ShowTemplate = p.ShowTemplate;
 
-            // Each dictionary is rebuilt from the source, so adding or removing names on the copy
-            // leaves the source's dictionaries as they are.
-            this.mapStrings = new SerializableDictionary<string, SerializableList<string>>(p.mapStrings);
+            // Each dictionary, and each bucket list of the maps, is rebuilt from the source, so
+            // adding or removing names on the copy leaves the source's dictionaries as they are.
+            this.mapStrings = CopyMap(p.mapStrings);
             this.myStrings = new SerializableDictionary<string, string>(p.myStrings);
-            this.mapColors = new SerializableDictionary<string, SerializableList<string>>(p.mapColors);
+            this.mapColors = CopyMap(p.mapColors);
             this.myColors = new SerializableDictionary<string, SerializableColor>(p.myColors);
-            this.mapImages = new SerializableDictionary<string, SerializableList<string>>(p.mapImages);
+            this.mapImages = CopyMap(p.mapImages);
             this.myImages = new SerializableDictionary<string, ImageChoice>(p.myImages);
-            this.mapLists = new SerializableDictionary<string, SerializableList<string>>(p.mapLists);
+            this.mapLists = CopyMap(p.mapLists);
             this.myLists = new SerializableDictionary<string, int>(p.myLists);
-            this.mapBooleans = new SerializableDictionary<string, SerializableList<string>>(p.mapBooleans);
+            this.mapBooleans = CopyMap(p.mapBooleans);
             this.myBooleans = new SerializableDictionary<string, bool>(p.myBooleans);
-            this.mapEnums = new SerializableDictionary<string, SerializableList<string>>(p.mapEnums);
+            this.mapEnums = CopyMap(p.mapEnums);
             this.myEnums = new SerializableDictionary<string, int>(p.myEnums);
+        }
+
+        private static SerializableDictionary<string, SerializableList<string>> CopyMap(SerializableDictionary<string, SerializableList<string>> map)
+        {
+            SerializableDictionary<string, SerializableList<string>> copy = new SerializableDictionary<string, SerializableList<string>>();
+            foreach (KeyValuePair<string, SerializableList<string>> bucket in map)
+            {
+                copy.Add(bucket.Key, new SerializableList<string>(bucket.Value));
+            }
+            return copy;
         }
 
         [MyCategory("Card Type", 10)]
@@ -2264,6 +2274,8 @@ namespace DeckDesigner
             gfx.SetClip(cutoutRegion, CombineMode.Replace);
 
             TemplateCardOverlay.DrawOverlay(deck, face, this, face, gfx, bDraft);
+            gfx.Dispose();
+            cutoutRegion.Dispose();
             GraphicsPath path = new GraphicsPath();
             // Damage cards and a corner radius of 0 leave the path empty, so nothing rounds the
             // corners and the border below draws nothing.
@@ -2282,7 +2294,8 @@ namespace DeckDesigner
                           new PointF(dest.Width, 0) };
                     Corners c = new Corners(points, deck.CornerRadius);
                     c.Execute(path);
-                    destgfx.SetClip(new Region(path), CombineMode.Intersect);
+                    using (Region corners = new Region(path))
+                        destgfx.SetClip(corners, CombineMode.Intersect);
                 }
 
             }
@@ -2317,6 +2330,7 @@ namespace DeckDesigner
             }
 
             path.Dispose();
+            destgfx.Dispose();
 
             return dest;
         }

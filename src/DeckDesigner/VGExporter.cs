@@ -35,7 +35,9 @@ namespace DeckDesigner
             {
                 // Copying into a new Bitmap lets the image be saved as GIF whatever the source
                 // image is.
-                Bitmap imgFront = new Bitmap(tCharacter.GetCardImage(true));
+                Image imgCard = tCharacter.GetCardImage(true);
+                Bitmap imgFront = new Bitmap(imgCard);
+                imgCard.Dispose();
 
                 string szCharacter = tCharacter.GetStringProperty("Character");
                 string szName = tCharacter.GetStringProperty("Name");
@@ -43,9 +45,11 @@ namespace DeckDesigner
                 string szImageFile = MakeSafePath(tCharacter.Type + " - " + szCharacter + ".gif");
                 string szOutFileImage = szFolder + Path.DirectorySeparatorChar + szImageFile;
                 imgFront.Save(szOutFileImage, ImageFormat.Gif);
+                imgFront.Dispose();
 
-                // Character sheets become plain pieces and are never added to the deck stack.
-                string szPieceName = "Epic Duels->" + deck.DeckName + "->Damage Mats->" + szName;
+                // Character sheets become plain pieces and are never added to the deck stack. The
+                // character in the name keeps two characters' sheets apart.
+                string szPieceName = "Epic Duels->" + deck.DeckName + "->Damage Mats->" + szCharacter + " " + szName;
                 w.WriteLine("PieceSpec: " + szPieceName);
                 w.WriteLine("Type:      Piece");
                 w.WriteLine("Sides:     { [PcImage " + szImageFile + "] }");
@@ -56,7 +60,9 @@ namespace DeckDesigner
 
             foreach (TemplateProperties tCard in deck.Cards)
             {
-                Bitmap imgFront = new Bitmap(tCard.GetCardImage(true));
+                Image imgCard = tCard.GetCardImage(true);
+                Bitmap imgFront = new Bitmap(imgCard);
+                imgCard.Dispose();
 
                 string szCharacter = tCard.GetStringProperty("Character");
                 string szAttack = tCard.GetStringProperty("Attack");
@@ -81,10 +87,12 @@ namespace DeckDesigner
                 string szImageFile = MakeSafePath(tCard.Type + " - " + szCharacter + " - " + szFilePart + ".gif");
                 string szOutFileImage = szFolder + Path.DirectorySeparatorChar + szImageFile;
                 imgFront.Save(szOutFileImage, ImageFormat.Gif);
+                imgFront.Dispose();
 
                 // The piece name joins levels with "->", and the deck stack's content lists these
-                // exact strings.
-                string szPieceName = "Epic Duels->" + deck.DeckName + "->Cards->" + szFilePart;
+                // exact strings. Like the file name, it carries the character, so two characters'
+                // cards of the same values stay apart.
+                string szPieceName = "Epic Duels->" + deck.DeckName + "->Cards->" + szCharacter + " " + szFilePart;
                 w.WriteLine("PieceSpec: " + szPieceName);
                 w.WriteLine("Type:      Piece");
 

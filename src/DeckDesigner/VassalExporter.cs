@@ -108,10 +108,10 @@ namespace DeckDesigner
                 bmp = CreateVassalImage(back);
                 stream = new MemoryStream();
                 ResampleUtility.SaveJpeg(bmp, stream);
+                bmp.Dispose();
                 stream.Close();
-                // GetBuffer still works after the stream is closed. It may return the whole
-                // internal buffer, including unused bytes past the image data.
-                zip.AddMemory(safeDeckBack, "images", stream.GetBuffer());
+                // ToArray still works after the stream is closed, and gives only the image data.
+                zip.AddMemory(safeDeckBack, "images", stream.ToArray());
                 safeDeckBack = SecurityElement.Escape(safeDeckBack);
                 CheckForAbort(p);
 
@@ -166,8 +166,9 @@ namespace DeckDesigner
                     bmp = CreateVassalImage(s);
                     stream = new MemoryStream();
                     ResampleUtility.SaveJpeg(bmp, stream);
+                    bmp.Dispose();
                     stream.Close();
-                    zip.AddMemory(safeName, "images", stream.GetBuffer());
+                    zip.AddMemory(safeName, "images", stream.ToArray());
                     p.StepTo(index++);
                 }
                 CheckForAbort(p);
@@ -190,8 +191,9 @@ namespace DeckDesigner
                     bmp = CreateVassalPiece(tp);
                     stream = new MemoryStream();
                     ResampleUtility.SaveJpeg(bmp, stream);
+                    bmp.Dispose();
                     stream.Close();
-                    zip.AddMemory(pieceImage, "images", stream.GetBuffer());
+                    zip.AddMemory(pieceImage, "images", stream.ToArray());
                     pieceImage = SecurityElement.Escape(pieceImage);
 
                     int fontInc = 18;
@@ -252,9 +254,8 @@ namespace DeckDesigner
 
 
                 string x = sb.ToString();
-                // The XML declares UTF-8 but is encoded as ASCII, so non-ASCII characters in names
-                // become '?'.
-                ASCIIEncoding encoder = new ASCIIEncoding();
+                // Encoded as the UTF-8 that the XML declares, so names keep every letter.
+                UTF8Encoding encoder = new UTF8Encoding();
                 byte[] buf = encoder.GetBytes(x);
                 zip.AddMemory("buildFile", buf);
                 // The zip is saved here and Close is called again in finally. A cancel after this
@@ -323,6 +324,7 @@ namespace DeckDesigner
                 else
                     width = (int)(picture.Width * yScale);
                 g.DrawImage(picture, new RectangleF((float)((80 - width) / 2), (float)((80 - height) / 2), width, height), new RectangleF(0, 0, picture.Width, picture.Height), GraphicsUnit.Pixel);
+                picture.Dispose();
             }
             g.Dispose();
             return bmp;
@@ -340,6 +342,7 @@ namespace DeckDesigner
             ResamplingService resamplingService = new ResamplingService();
             resamplingService.Filter = ResamplingFilters.Triangle;
             ushort[][,] source = ResampleUtility.ConvertBitmapToArray((Bitmap)picture);
+            picture.Dispose();
             ushort[][,] result = resamplingService.Resample(source, width, height);
             Bitmap bmp = ResampleUtility.ConvertArrayToBitmap(result);
             return bmp;

@@ -16,6 +16,9 @@ namespace DeckDesigner
             // Any existing file at this path is removed first, so export always overwrites.
             File.Delete(filename);
             myZip = new ZipFile(filename);
+            // Names that plain zip names can't hold are stored as UTF-8, as the build file's are.
+            myZip.AlternateEncoding = System.Text.Encoding.UTF8;
+            myZip.AlternateEncodingUsage = ZipOption.AsNecessary;
         }
 
         public void AddFile(string file)

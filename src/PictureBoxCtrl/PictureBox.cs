@@ -86,14 +86,17 @@ namespace PictureBoxCtrl
             {
                 return this.PicBox.Image;
             }
-            // The image is copied into a new Bitmap and the box is sized to its pixels. A null or
-            // unreadable value collapses the box to 0x0 instead of throwing.
+            // The image is copied into a new Bitmap, which replaces and releases the copy shown
+            // before, and the box is sized to its pixels. A null or unreadable value collapses the
+            // box to 0x0 instead of throwing.
             set
             {
                 try
                 {
                     Bitmap bmp = new Bitmap(value);
+                    Image old = PicBox.Image;
                     PicBox.Image = bmp;
+                    if (old != null) old.Dispose();
                     this.PicBox.Width = bmp.Width;
                     this.PicBox.Height = bmp.Height;
                 }
@@ -119,7 +122,9 @@ namespace PictureBoxCtrl
                     {
                         try
                         {
+                            Image old = PicBox.Image;
                             PicBox.Image = System.Drawing.Image.FromFile(value);
+                            if (old != null) old.Dispose();
                             m_sPicName = value;
                         }
                         catch (System.OutOfMemoryException)
@@ -266,6 +271,7 @@ namespace PictureBoxCtrl
             if (disposing)
             {
                 if (components != null) components.Dispose();
+                if (PicBox.Image != null) PicBox.Image.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -281,7 +287,8 @@ namespace PictureBoxCtrl
 
         /// <summary>
         /// scrollPosn accumulates drag deltas. Assigning AutoScrollPosition takes positive offsets,
-        /// and WinForms clamps them to the scrollable range.
+        /// and WinForms clamps them to the scrollable range; scrollPosn then takes the clamped
+        /// position, so dragging back moves the picture at once.
         /// </summary>
         private void PicBox_MouseMove(object sender, MouseEventArgs e)
         {
@@ -290,6 +297,7 @@ namespace PictureBoxCtrl
                 scrollPosn.X = scrollPosn.X + clickPosn.X - e.X;
                 scrollPosn.Y = scrollPosn.Y + clickPosn.Y - e.Y;
                 OuterPanel.AutoScrollPosition = scrollPosn;
+                scrollPosn = new Point(-OuterPanel.AutoScrollPosition.X, -OuterPanel.AutoScrollPosition.Y);
             }
         }
     }

@@ -117,5 +117,37 @@ namespace DeckDesigner.Tests
                 Assert.True(box.View.Width > before.Width);
             }
         }
+
+        /// <summary>
+        /// Dragging the zoomed card past the end of its scroll range and back moves it back at once.
+        /// </summary>
+        [Fact]
+        public void APreviewDraggedPastItsEdgeMovesBackAtOnce()
+        {
+            CardPreview preview = new CardPreview(Card("Combat"), 0, PreviewType.Card);
+            preview.Show();
+            PictureBoxCtrl.PictureBox box = null;
+            foreach (Control c in preview.Controls)
+            {
+                box = c as PictureBoxCtrl.PictureBox ?? box;
+            }
+            for (int i = 0; i < 6; i++)
+                box.ZoomIn();
+            Panel panel = (Panel)box.Controls[0];
+            Control picture = panel.Controls[0];
+            Mouse(picture, "OnMouseDown", 0);
+            Mouse(picture, "OnMouseMove", 5000);
+            int end = panel.AutoScrollPosition.Y;
+            Mouse(picture, "OnMouseMove", -20);
+            preview.Close();
+            Assert.True(end < 0);
+            Assert.True(panel.AutoScrollPosition.Y > end);
+        }
+
+        private static void Mouse(Control control, string handler, int up)
+        {
+            typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, -up, 0) });
+        }
     }
 }

@@ -59,6 +59,39 @@ namespace DeckDesigner.Tests
             Assert.Matches(@"trailer\n<< /Size \d+ /Root 1 0 R /Info \d+ 0 R >>", pdf);
         }
 
+        /// <summary>
+        /// Nine copies and no back fill one page exactly; two backs then take a sheet each, with an
+        /// image each. Every page of the tree is written once.
+        /// </summary>
+        [Fact]
+        public void APdfWritesEachPageOfItsTreeOnceAndEachBackOnASheetOfItsOwn()
+        {
+            TemplateDeckDesign deck = new TemplateDeckDesign();
+            TemplateProperties card = Card("Combat");
+            card.Count = 9;
+            deck.AddCard(card);
+            foreach (int backs in new int[] { 0, 2 })
+            {
+                for (int i = deck.CardBacks.Length; i < backs; i++)
+                    deck.AddBack(Card("Back"));
+                string file = Path.Combine(TempDir(), "deck.pdf");
+                new PDFExporter(deck, file).ExportDeck(new TestProgress());
+
+                string pdf = Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(file));
+                MatchCollection kids = Regex.Matches(Regex.Match(pdf, @"/Kids \[([^\]]*)\]").Groups[1].Value, @"(\d+) 0 R");
+                Assert.Equal(1 + backs, kids.Count);
+                foreach (Match kid in kids)
+                    Assert.Single(Regex.Matches(pdf, "\n" + kid.Groups[1].Value + @" 0 obj\n<< /Type /Page /"));
+                List<string> backImages = new List<string>();
+                foreach (Match back in Regex.Matches(pdf, @"/I11 (\d+) 0 R"))
+                {
+                    if (!backImages.Contains(back.Groups[1].Value))
+                        backImages.Add(back.Groups[1].Value);
+                }
+                Assert.Equal(backs, backImages.Count);
+            }
+        }
+
         [Fact]
         public void ACancelledPdfExportStillEnds()
         {
@@ -73,34 +106,11 @@ namespace DeckDesigner.Tests
             Assert.True(progress.Ended);
         }
 
-        private static System.Threading.Thread CloseMessageBoxes()
-        {
-            System.Threading.Thread thread = new System.Threading.Thread(delegate()
-            {
-                while (true)
-                {
-                    System.Threading.Thread.Sleep(200);
-                    foreach (System.Windows.Forms.Form form in new List<System.Windows.Forms.Form>(OpenForms()))
-                    {
-                        form.BeginInvoke(new System.Windows.Forms.MethodInvoker(form.Close));
-                    }
-                }
-            });
-            thread.IsBackground = true;
-            thread.Start();
-            return thread;
-        }
-
-        private static IEnumerable<System.Windows.Forms.Form> OpenForms()
-        {
-            foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
-                yield return form;
-        }
-
         [Fact]
         public void AVassalExtensionHoldsTheBuildFileAndTheCardImages()
         {
             TemplateDeckDesign deck = Deck();
+            deck.Characters[1].SetStringProperty("Character", "Žofie Duo");
             string file = Path.Combine(TempDir(), "deck.vmdx");
 
             new VassalExporter(VassalVersion.Vassal3_2, deck.CardBacks[0], deck, file).ExportDeck(new TestProgress());
@@ -109,7 +119,7 @@ namespace DeckDesigner.Tests
             {
                 Assert.Contains("buildFile", zip.EntryFileNames);
                 foreach (string name in new string[] { "Back-Deck.jpg", "Combat-Alice-Alice1_1.jpg", "Combat-Alice-Alice2_1.jpg",
-                    "Special-Alice-Move2.jpg", "Special-Alice-Move3.jpg", "Figure-BobSingle.jpg", "Figure-BobDuo.jpg" })
+                    "Special-Alice-Move2.jpg", "Special-Alice-Move3.jpg", "Figure-BobSingle.jpg", "Figure-ŽofieDuo.jpg" })
                 {
                     MemoryStream image = new MemoryStream();
                     zip["images/" + name].Extract(image);
@@ -118,10 +128,10 @@ namespace DeckDesigner.Tests
                 }
                 MemoryStream build = new MemoryStream();
                 zip["buildFile"].Extract(build);
-                string xml = Encoding.ASCII.GetString(build.ToArray());
+                string xml = Encoding.UTF8.GetString(build.ToArray());
                 Assert.Contains("name=\"Test Deck\"", xml);
                 Assert.Contains("piece;;;Combat-Alice-Alice2_1.jpg;Alice 2_1/-1", xml);
-                Assert.Contains("entryName=\"Bob Duo\"", xml);
+                Assert.Contains("entryName=\"Žofie Duo\"", xml);
             }
         }
 
@@ -129,13 +139,22 @@ namespace DeckDesigner.Tests
         public void AVGFolderHoldsTheCfgAndTheGifs()
         {
             TemplateDeckDesign deck = Deck();
+            TemplateProperties bob = Card("Combat");
+            bob.SetStringProperty("Character", "Bob");
+            deck.AddCard(bob);
             string dir = TempDir();
 
             VGExporter.ExportDeck(deck.CardBacks[0], deck, dir);
 
             string cfg = File.ReadAllText(Path.Combine(dir, "TestDeck.cfg"));
             Assert.Contains("Sides:     { [PcImage Special-Alice-Move3.gif] [PcImage Back-", cfg);
-            Assert.Contains("PieceSpec: Epic Duels->Test Deck->Damage Mats->Card", cfg);
+            Assert.Contains("PieceSpec: Epic Duels->Test Deck->Damage Mats->Bob Single Card", cfg);
+            List<string> pieces = new List<string>();
+            foreach (Match piece in Regex.Matches(cfg, @"PieceSpec: (.*)"))
+            {
+                Assert.DoesNotContain(piece.Groups[1].Value, pieces);
+                pieces.Add(piece.Groups[1].Value);
+            }
             foreach (string name in new string[] { "Combat-Alice-1_1.gif", "Combat-Alice-2_1.gif", "Special-Alice-Move2.gif",
                 "Damage-BobSingle.gif", "Damage-BobDuo.gif", "BlankDeck.gif" })
             {

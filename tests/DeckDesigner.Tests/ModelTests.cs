@@ -52,6 +52,9 @@ namespace DeckDesigner.Tests
             Assert.Equal(2, loaded.Characters[1].GetImageProperty("Piece Image").iImage);
             Assert.Equal(new string[] { "portrait.png" }, loaded.ImageNames);
             Assert.Equal(Color.Red.ToArgb(), ((Bitmap)loaded.GetImages()[0]).GetPixel(5, 5).ToArgb());
+            StringWriter again = new StringWriter();
+            serializer.Serialize(again, loaded);
+            Assert.Equal(text.ToString(), again.ToString());
         }
 
         [Fact]
@@ -90,11 +93,32 @@ namespace DeckDesigner.Tests
         {
             TemplateConfiguration.SetSelectedTemplate("Other");
             Assert.Equal("Other", TemplateConfiguration.GetSelectedTemplate());
+            // The template that isn't there is loaded empty, and the user is told.
+            System.Threading.Thread closer = CloseMessageBoxes();
             TemplateDeck before = TemplateDeck.GetTemplateDeck();
+            closer.Abort();
+            Assert.True(Closed > 0);
             TemplateConfiguration.SetSelectedTemplate("Classic");
             Assert.Equal("Classic", TemplateConfiguration.GetSelectedTemplate());
             Assert.NotSame(before, TemplateDeck.GetTemplateDeck());
             Assert.Equal(12, TemplateDeck.GetTemplateDeck().CornerRadius);
+        }
+
+        [Fact]
+        public void WithoutTheConfigBesideTheProgramThereIsNoTemplateToList()
+        {
+            System.Reflection.FieldInfo field = typeof(TemplateConfiguration).GetField("iniStatic",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object ini = field.GetValue(null);
+            field.SetValue(null, null);
+            try
+            {
+                Assert.Empty(TemplateConfiguration.GetTemplateDirectories());
+            }
+            finally
+            {
+                field.SetValue(null, ini);
+            }
         }
 
         [Fact]

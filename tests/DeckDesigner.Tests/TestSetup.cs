@@ -53,6 +53,40 @@ namespace DeckDesigner.Tests
             return props;
         }
 
+        /// <summary>
+        /// How many windows CloseMessageBoxes has closed.
+        /// </summary>
+        public static int Closed = 0;
+
+        /// <summary>
+        /// Closes each window that opens, such as a message box shown to the user, until aborted.
+        /// </summary>
+        public static System.Threading.Thread CloseMessageBoxes()
+        {
+            Closed = 0;
+            System.Threading.Thread thread = new System.Threading.Thread(delegate()
+            {
+                while (true)
+                {
+                    System.Threading.Thread.Sleep(200);
+                    foreach (Form form in new System.Collections.Generic.List<Form>(OpenForms()))
+                    {
+                        form.BeginInvoke(new MethodInvoker(form.Close));
+                        Closed++;
+                    }
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Form> OpenForms()
+        {
+            foreach (Form form in Application.OpenForms)
+                yield return form;
+        }
+
         public static Bitmap Solid(Color color, int width, int height)
         {
             Bitmap bmp = new Bitmap(width, height);
