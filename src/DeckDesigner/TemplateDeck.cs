@@ -42,6 +42,9 @@ namespace DeckDesigner
                                         Path.DirectorySeparatorChar + szTemplate + Path.DirectorySeparatorChar +
                                         szTemplate + ".xml";
                 templateDeck = new TemplateDeck(szTemplateFile);
+                // Shown once the deck is kept, so that what draws meanwhile doesn't load it again.
+                if (templateDeck.loadError != null)
+                    System.Windows.Forms.MessageBox.Show("The template " + szTemplateFile + " could not be loaded: " + templateDeck.loadError);
             }
             return templateDeck;
         }
@@ -132,8 +135,10 @@ namespace DeckDesigner
 
         public TemplateFace Damage = new TemplateFace();
 
+        private string loadError = null;
+
         /// <summary>
-        /// Any failure while loading is shown to the user. The deck keeps whatever was
+        /// Any failure while loading is kept for GetTemplateDeck to show. The deck keeps whatever was
         /// read before the failure, and every field after it stays at its initial value. For
         /// example, a missing DamageTemplate makes ReadTemplateFace throw on null, and Damage
         /// remains an empty TemplateFace.
@@ -189,7 +194,7 @@ namespace DeckDesigner
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show("The template " + FileName + " could not be loaded: " + ex.Message);
+                loadError = ex.Message;
             }
         }
 
