@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using System.Drawing;
 using System.Drawing.Design;
 using ListViewEx;
 using OrderedPropertyGrid;
@@ -573,7 +572,7 @@ namespace DeckDesigner
 				image.Dispose();
 				return b;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return null;
 			}
