@@ -41,7 +41,7 @@ namespace DeckDesigner
             // The sheet is a fixed 561 by 543 pixels; cards and pips that fall past this edge are
             // clipped, not resized.
             Bitmap bmp = new Bitmap(543 + 18, 543);
-            Graphics g = Graphics.FromImage((Image)bmp);
+            Graphics g = Graphics.FromImage(bmp);
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             x = 0;
             TemplateDeck td = TemplateDeck.GetTemplateDeck();
@@ -73,7 +73,7 @@ namespace DeckDesigner
                 // It is then tinted with the card's fill colour at alpha 100 of 255.
                 Rectangle rctSrc = new Rectangle(0, 252, 342, 28);
                 Rectangle rct = new Rectangle(x + 140, 260, 419, 28);
-                g.DrawImage((Image)bmpCorner, rct, rctSrc, GraphicsUnit.Pixel);
+                g.DrawImage(bmpCorner, rct, rctSrc, GraphicsUnit.Pixel);
                 Color c = damageCards[0].GetColorProperty("Fill Color").GetColor();
                 c = Color.FromArgb(100, c);
                 using (SolidBrush brush = new SolidBrush(c))
@@ -86,12 +86,12 @@ namespace DeckDesigner
                     // left and grows 5 pixels wider.
                     if (damageCards.Count == 1)
                         iOffset = 5;
-                    Rectangle? rctBlackAbility;
+                    Rectangle rctBlackAbility;
                     if (damageCards[0].Subtype == "Duo")
                         rctBlackAbility = new Rectangle(x + 145 - iOffset, 260, 57 + iOffset, 28);
                     else
                         rctBlackAbility = new Rectangle(x + 145 - iOffset, 260, 37 + iOffset, 28);
-                    g.FillRectangle(Brushes.Black, (Rectangle)rctBlackAbility);
+                    g.FillRectangle(Brushes.Black, rctBlackAbility);
                 }
             }
             // The second pass starts one card step down and walks upward, so card 1 is handled

@@ -429,7 +429,7 @@ namespace OrderedPropertyGrid
             set {
                 // Negative values are ignored and the previous order kept; the constructor has no
                 // such check.
-                if (value >= 0) _order = (int)value;
+                if (value >= 0) _order = value;
             }
             get { return _order; }
         }

@@ -199,7 +199,7 @@ namespace DeckDesigner
 			}
 			set
 			{
-				numPdfQuality.Value = (decimal)value;
+				numPdfQuality.Value = value;
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace DeckDesigner
 			}
 			set
 			{
-				numVassalQuality.Value = (decimal)value;
+				numVassalQuality.Value = value;
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace DeckDesigner {
   public class TemplateDeckDesign
   {
     /// <summary>
-    /// The card types listed here are untyped, so casts in the array setters throw if an element of
+    /// The card types listed here are untyped, so the array getters throw if an element of
     /// the wrong type is present.
     /// </summary>
     private ArrayList listCards;
@@ -116,9 +116,8 @@ namespace DeckDesigner {
         // A null value leaves the current names unchanged instead of clearing them. The other
         // array setters follow the same rule.
         if (value == null) return;
-        string[] szNames = (string[])value;
         listNames.Clear();
-        foreach (string s in szNames) {
+        foreach (string s in value) {
           listNames.Add(s);
         }
       }
@@ -160,13 +159,12 @@ namespace DeckDesigner {
       }
       set {
         if (value == null) return;
-        byte[][] givenImg = (byte[][])value;
         listImages.Clear();
         listFormats.Clear();
-        for (int i = 0; i < givenImg.Length; i++) {
+        for (int i = 0; i < value.Length; i++) {
           // The stream is left open because a GDI+ Bitmap built from a stream needs that stream
           // for as long as the image is in use.
-          MemoryStream tmpStream = new MemoryStream(givenImg[i]);
+          MemoryStream tmpStream = new MemoryStream(value[i]);
           Image tmpImg = new Bitmap(tmpStream);
           listImages.Add(tmpImg);
           // The format is read back from the stored data, named as the getter above names it.
@@ -193,9 +191,8 @@ namespace DeckDesigner {
       }
       set {
         if (value == null) return;
-        TemplateProperties[] szCards = (TemplateProperties[])value;
         listCards.Clear();
-        foreach (TemplateProperties s in szCards) {
+        foreach (TemplateProperties s in value) {
           listCards.Add(s);
         }
       }
@@ -211,9 +208,8 @@ namespace DeckDesigner {
       }
       set {
         if (value == null) return;
-        TemplateProperties[] szCards = (TemplateProperties[])value;
         listDamage.Clear();
-        foreach (TemplateProperties s in szCards) {
+        foreach (TemplateProperties s in value) {
           listDamage.Add(s);
         }
       }
@@ -228,9 +224,8 @@ namespace DeckDesigner {
       }
       set {
         if (value == null) return;
-        TemplateProperties[] szCards = (TemplateProperties[])value;
         listBacks.Clear();
-        foreach (TemplateProperties s in szCards) {
+        foreach (TemplateProperties s in value) {
           listBacks.Add(s);
         }
       }

@@ -531,14 +531,14 @@ namespace DeckDesigner
             {
                 foreach (string name in mapColors[key])
                 {
-                    listColorNames.Add((string)name);
+                    listColorNames.Add(name);
                     listColorValues.Add(myColors[name]);
                     PropertyDescriptorCollection propertyCollection = TypeDescriptor.GetProperties(this);
                     PropertyDescriptor propertyColor1 = propertyCollection["Color" + colorNum];
                     MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyColor1.Attributes[typeof(MyBrowsableAttribute)];
                     attrBrowsable.Browsable = true;
                     MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyColor1.Attributes[typeof(MyDisplayNameAttribute)];
-                    attrDisplayName.Name = (string)name;
+                    attrDisplayName.Name = name;
                     OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyColor1.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
                     attrOrder.Order = TemplateDeck.GetPropertyOrder(name);
                     colorNum++;

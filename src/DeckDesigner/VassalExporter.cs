@@ -323,7 +323,7 @@ namespace DeckDesigner
                     height = (int)(picture.Height * xScale);
                 else
                     width = (int)(picture.Width * yScale);
-                g.DrawImage(picture, new RectangleF((float)((80 - width) / 2), (float)((80 - height) / 2), width, height), new RectangleF(0, 0, picture.Width, picture.Height), GraphicsUnit.Pixel);
+                g.DrawImage(picture, new RectangleF((80 - width) / 2, (80 - height) / 2, width, height), new RectangleF(0, 0, picture.Width, picture.Height), GraphicsUnit.Pixel);
                 picture.Dispose();
             }
             g.Dispose();
