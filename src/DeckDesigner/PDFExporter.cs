@@ -45,11 +45,10 @@ namespace DeckDesigner
                 TimesRoman.CreateFontDict("T1", "Times-Roman");
                 infoDict.SetInfo(deck.DeckName, "Auto-Generated", "Deck Designer", "Deck Designer", "wiki.example/Deck-Designer");
                 InvoicePDF.Utility util = new InvoicePDF.Utility();
-                String pdf = szPdf;
                 CheckForAbort(callback);
                 // The header is written and the stream closed at once. Every later write appends,
                 // and the byte offsets passed to the Get* calls come from fsPdf.Length.
-                fsPdf = new FileStream(pdf, FileMode.Create);
+                fsPdf = new FileStream(szPdf, FileMode.Create);
                 int length = 0;
                 fsPdf.Write(util.GetHeader("1.5", ref length), 0, length);
                 fsPdf.Close();
@@ -249,7 +248,7 @@ namespace DeckDesigner
                 }
                 CheckForAbort(callback);
                 length = 0;
-                fsPdf = new FileStream(pdf, FileMode.Append);
+                fsPdf = new FileStream(szPdf, FileMode.Append);
                 // Page objects are written before content objects. Each call receives the current
                 // file length as its offset, for the cross-reference table.
                 foreach (InvoicePDF.PageDict p in pages)
@@ -265,7 +264,7 @@ namespace DeckDesigner
                 }
                 fsPdf.Close();
                 CheckForAbort(callback);
-                fsPdf = new FileStream(pdf, FileMode.Append);
+                fsPdf = new FileStream(szPdf, FileMode.Append);
                 fsPdf.Write(catalogDict.GetCatalogDict(pageTreeDict.objectNum, fsPdf.Length, ref length), 0, length);
                 fsPdf.Write(pageTreeDict.GetPageTree(fsPdf.Length, ref length), 0, length);
                 fsPdf.Write(TimesRoman.GetFontDict(fsPdf.Length, ref length), 0, length);

@@ -318,9 +318,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingStrings(TemplateProperties other)
         {
-            foreach (string Key in other.Strings.Keys)
+            foreach (string keyName in other.Strings.Keys)
             {
-                string keyName = Key;
                 if (!Strings.ContainsKey(keyName))
                 {
                     Strings.Add(keyName, other.Strings[keyName]);
@@ -336,9 +335,8 @@ namespace DeckDesigner
             }
             // Bucket entries are added only when absent, so repeated syncs never duplicate a name
             // inside one bucket.
-            foreach (string map in other.MapStrings.Keys)
+            foreach (string szKey in other.MapStrings.Keys)
             {
-                string szKey = map;
                 if (!MapStrings.ContainsKey(szKey))
                 {
                     MapStrings.Add(szKey, new SerializableList<string>());
@@ -566,9 +564,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingColors(TemplateProperties other)
         {
-            foreach (string Key in other.Colors.Keys)
+            foreach (string keyName in other.Colors.Keys)
             {
-                string keyName = Key;
                 if (!Colors.ContainsKey(keyName))
                 {
                     Colors.Add(keyName, other.Colors[keyName]);
@@ -580,9 +577,8 @@ namespace DeckDesigner
                     MapColors[szKey].Add(keyName);
                 }
             }
-            foreach (string map in other.MapColors.Keys)
+            foreach (string szKey in other.MapColors.Keys)
             {
-                string szKey = map;
                 if (!MapColors.ContainsKey(szKey))
                 {
                     MapColors.Add(szKey, new SerializableList<string>());
@@ -843,9 +839,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingEnums(TemplateProperties other)
         {
-            foreach (string Key in other.Enums.Keys)
+            foreach (string keyName in other.Enums.Keys)
             {
-                string keyName = Key;
                 if (!Enums.ContainsKey(keyName))
                 {
                     Enums.Add(keyName, other.Enums[keyName]);
@@ -857,9 +852,8 @@ namespace DeckDesigner
                     MapEnums[szKey].Add(keyName);
                 }
             }
-            foreach (string map in other.MapEnums.Keys)
+            foreach (string szKey in other.MapEnums.Keys)
             {
-                string szKey = map;
                 if (!MapEnums.ContainsKey(szKey))
                 {
                     MapEnums.Add(szKey, new SerializableList<string>());
@@ -1118,9 +1112,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingImages(TemplateProperties other)
         {
-            foreach (string Key in other.Images.Keys)
+            foreach (string keyName in other.Images.Keys)
             {
-                string keyName = Key;
                 if (!Images.ContainsKey(keyName))
                 {
                     Images.Add(keyName, other.Images[keyName]);
@@ -1132,9 +1125,8 @@ namespace DeckDesigner
                     MapImages[szKey].Add(keyName);
                 }
             }
-            foreach (string map in other.mapImages.Keys)
+            foreach (string szKey in other.mapImages.Keys)
             {
-                string szKey = map;
                 if (!mapImages.ContainsKey(szKey))
                 {
                     mapImages.Add(szKey, new SerializableList<string>());
@@ -1532,9 +1524,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingLists(TemplateProperties other)
         {
-            foreach (string Key in other.Lists.Keys)
+            foreach (string keyName in other.Lists.Keys)
             {
-                string keyName = Key;
                 if (!Lists.ContainsKey(keyName))
                 {
                     Lists.Add(keyName, other.Lists[keyName]);
@@ -1546,9 +1537,8 @@ namespace DeckDesigner
                     MapLists[szKey].Add(keyName);
                 }
             }
-            foreach (string map in other.MapLists.Keys)
+            foreach (string szKey in other.MapLists.Keys)
             {
-                string szKey = map;
                 if (!MapLists.ContainsKey(szKey))
                 {
                     MapLists.Add(szKey, new SerializableList<string>());
@@ -1808,9 +1798,8 @@ namespace DeckDesigner
         /// </summary>
         private void CopyMissingBooleans(TemplateProperties other)
         {
-            foreach (string Key in other.Booleans.Keys)
+            foreach (string keyName in other.Booleans.Keys)
             {
-                string keyName = Key;
                 if (!Booleans.ContainsKey(keyName))
                 {
                     Booleans.Add(keyName, other.Booleans[keyName]);
@@ -1822,9 +1811,8 @@ namespace DeckDesigner
                     MapBooleans[szKey].Add(keyName);
                 }
             }
-            foreach (string map in other.MapBooleans.Keys)
+            foreach (string szKey in other.MapBooleans.Keys)
             {
-                string szKey = map;
                 if (!MapBooleans.ContainsKey(szKey))
                 {
                     MapBooleans.Add(szKey, new SerializableList<string>());
@@ -2349,19 +2337,17 @@ namespace DeckDesigner
 
             foreach (string szKey in Colors.Keys)
             {
-                string szValue = szKey;
-                szName = szName.Replace("${" + szValue + "}", Colors[szValue].Name);
+                szName = szName.Replace("${" + szKey + "}", Colors[szKey].Name);
             }
 
             foreach (string szKey in Images.Keys)
             {
-                string szValue = szKey;
                 // Image placeholders are only filled in when present, so the image name is read
                 // only for placeholders the format actually uses.
-                if (szName.IndexOf("${" + szValue + "}") >= 0)
+                if (szName.IndexOf("${" + szKey + "}") >= 0)
                 {
-                    string szImage = Images[szValue].szImage;
-                    szName = szName.Replace("${" + szValue + "}", Path.GetFileNameWithoutExtension(szImage));
+                    string szImage = Images[szKey].szImage;
+                    szName = szName.Replace("${" + szKey + "}", Path.GetFileNameWithoutExtension(szImage));
                 }
             }
 

@@ -357,8 +357,7 @@ namespace DeckDesigner
             char[] invalid = Path.GetInvalidFileNameChars();
             string[] pieces = szName.Split(invalid);
             string szNew = string.Join("_", pieces);
-            string szOld = szNew;
-            pieces = szOld.Split(' ');
+            pieces = szNew.Split(' ');
             szNew = string.Join("", pieces);
             return szNew;
         }
