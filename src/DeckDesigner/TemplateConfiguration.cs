@@ -88,8 +88,7 @@ namespace DeckDesigner
                 String key;
                 section = "Templates";
                 key = "SelectedTemplate";
-                string sTemplateDirectory = iniDynamic.IniReadValue(section, key);
-                return sTemplateDirectory;
+                return iniDynamic.IniReadValue(section, key);
             }
             else
                 return "";
@@ -109,8 +108,7 @@ namespace DeckDesigner
                 String key;
                 section = "Templates";
                 key = "CurrentFace";
-                string sTemplateDirectory = iniDynamic.IniReadValue(section, key);
-                return sTemplateDirectory;
+                return iniDynamic.IniReadValue(section, key);
             }
             else
                 return "";
@@ -133,8 +131,7 @@ namespace DeckDesigner
                 String key;
                 section = "Templates";
                 key = "CurrentSubtype";
-                string sTemplateDirectory = iniDynamic.IniReadValue(section, key);
-                return sTemplateDirectory;
+                return iniDynamic.IniReadValue(section, key);
             }
             else
                 return "";
