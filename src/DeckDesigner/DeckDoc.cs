@@ -95,10 +95,10 @@ namespace DeckDesigner
 			int iLeft = 80;
 			int iTop = 50;
 			//Laying out the cells.
-			int iWidth = 218; //inherent width of a card
-			int iHeight = 300; //inherent height of a card
-			int iHeaderHeight = 20; //Horizontal gap between two cards.
-			int iCellHeight = 20; //Vertical gap between two rows of cards.
+			int iWidth = CardConverter.iWidth; //inherent width of a card
+			int iHeight = CardConverter.iHeight; //inherent height of a card
+			int iColumnGap = 20; //Horizontal gap between two cards.
+			int iRowGap = 20; //Vertical gap between two rows of cards.
 			int iSpace = 20; //SPACE between two CARDS
 			// Back sides fill from the right: 80 + 218 + 20 + 218 + 20 = 556, then step left by
 			// 238 to 318 and 80, reversing the front columns.
@@ -158,7 +158,7 @@ namespace DeckDesigner
 					}
 					if ((iTotal + 1) % 3 == 0)
 					{
-						iCellTop += iHeight + iCellHeight;
+						iCellTop += iHeight + iRowGap;
 						if (!bBack)
 						{
 							iCellLeft = iLeft;
@@ -172,11 +172,11 @@ namespace DeckDesigner
 					{
 						if (!bBack)
 						{
-							iCellLeft = iCellLeft + iWidth + iHeaderHeight;
+							iCellLeft = iCellLeft + iWidth + iColumnGap;
 						}
 						else
 						{
-							iCellLeft = iCellLeft - (iWidth + iHeaderHeight);
+							iCellLeft = iCellLeft - (iWidth + iColumnGap);
 						}
 					}
 					iTotal++;
