@@ -278,12 +278,12 @@ namespace DeckDesigner
                     // name, visibility and order set here go onto the attribute objects returned
                     // by the descriptor, not onto fields of this instance.
                     PropertyDescriptorCollection propertyCollection = TypeDescriptor.GetProperties(this);
-                    PropertyDescriptor propertyString1 = propertyCollection[propName];
-                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyString1.Attributes[typeof(MyBrowsableAttribute)];
+                    PropertyDescriptor propertyString = propertyCollection[propName];
+                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyString.Attributes[typeof(MyBrowsableAttribute)];
                     attrBrowsable.Browsable = true;
-                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyString1.Attributes[typeof(MyDisplayNameAttribute)];
+                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyString.Attributes[typeof(MyDisplayNameAttribute)];
                     attrDisplayName.Name = name;
-                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyString1.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
+                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyString.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
                     attrOrder.Order = TemplateDeck.GetPropertyOrder(name);
                     // The counter starts at 1 in UpdateStringProperties while the list index
                     // starts at 0. The n-th inserted name therefore lives at index n-1, which is
@@ -479,7 +479,7 @@ namespace DeckDesigner
         [XmlIgnore]
         public Color Color1
         {
-            get { return GetColor(0); ; }
+            get { return GetColor(0); }
             set { SetColor(0, value); }
         }
         [MyDisplayName]
@@ -532,12 +532,12 @@ namespace DeckDesigner
                     listColorNames.Add(name);
                     listColorValues.Add(myColors[name]);
                     PropertyDescriptorCollection propertyCollection = TypeDescriptor.GetProperties(this);
-                    PropertyDescriptor propertyColor1 = propertyCollection["Color" + colorNum];
-                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyColor1.Attributes[typeof(MyBrowsableAttribute)];
+                    PropertyDescriptor propertyColor = propertyCollection["Color" + colorNum];
+                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyColor.Attributes[typeof(MyBrowsableAttribute)];
                     attrBrowsable.Browsable = true;
-                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyColor1.Attributes[typeof(MyDisplayNameAttribute)];
+                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyColor.Attributes[typeof(MyDisplayNameAttribute)];
                     attrDisplayName.Name = name;
-                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyColor1.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
+                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyColor.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
                     attrOrder.Order = TemplateDeck.GetPropertyOrder(name);
                     colorNum++;
                 }
@@ -719,8 +719,8 @@ namespace DeckDesigner
         {
             if(listEnumValues.Count > i)
             {
-                List<string> erp = GetEnum(i);
-                return erp[listEnumValues[i]];
+                List<string> choices = GetEnum(i);
+                return choices[listEnumValues[i]];
             }
             else
                 return "";
@@ -732,10 +732,10 @@ namespace DeckDesigner
         /// </summary>
         private void SetEnumChoice(int i, string value)
         {
-            List<string> erp = GetEnum(i);
-            int erpIndex = erp.IndexOf(value);
-            listEnumValues[i] = erpIndex;
-            myEnums[listEnumNames[i]] = erpIndex;
+            List<string> choices = GetEnum(i);
+            int choiceIndex = choices.IndexOf(value);
+            listEnumValues[i] = choiceIndex;
+            myEnums[listEnumNames[i]] = choiceIndex;
         }
 
         [MyDisplayName]
@@ -806,12 +806,12 @@ namespace DeckDesigner
                     listEnumNames.Add(name);
                     listEnumValues.Add(myEnums[name]);
                     PropertyDescriptorCollection propertyCollection = TypeDescriptor.GetProperties(this);
-                    PropertyDescriptor propertyEnum1 = propertyCollection["Enum" + enumNum];
-                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyEnum1.Attributes[typeof(MyBrowsableAttribute)];
+                    PropertyDescriptor propertyEnum = propertyCollection["Enum" + enumNum];
+                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyEnum.Attributes[typeof(MyBrowsableAttribute)];
                     attrBrowsable.Browsable = true;
-                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyEnum1.Attributes[typeof(MyDisplayNameAttribute)];
+                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyEnum.Attributes[typeof(MyDisplayNameAttribute)];
                     attrDisplayName.Name = name;
-                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyEnum1.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
+                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyEnum.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
                     attrOrder.Order = TemplateDeck.GetPropertyOrder(name);
                     enumNum++;
                 }
@@ -1082,12 +1082,12 @@ namespace DeckDesigner
                     listImageNames.Add(name);
                     listImageValues.Add(myImages[name]);
                     PropertyDescriptorCollection propertyCollection = TypeDescriptor.GetProperties(this);
-                    PropertyDescriptor propertyImage1 = propertyCollection["Image" + imageNum];
-                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyImage1.Attributes[typeof(MyBrowsableAttribute)];
+                    PropertyDescriptor propertyImage = propertyCollection["Image" + imageNum];
+                    MyBrowsableAttribute attrBrowsable = (MyBrowsableAttribute)propertyImage.Attributes[typeof(MyBrowsableAttribute)];
                     attrBrowsable.Browsable = true;
-                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyImage1.Attributes[typeof(MyDisplayNameAttribute)];
+                    MyDisplayNameAttribute attrDisplayName = (MyDisplayNameAttribute)propertyImage.Attributes[typeof(MyDisplayNameAttribute)];
                     attrDisplayName.Name = name;
-                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyImage1.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
+                    OrderedPropertyGrid.PropertyOrderAttribute attrOrder = (OrderedPropertyGrid.PropertyOrderAttribute)propertyImage.Attributes[typeof(OrderedPropertyGrid.PropertyOrderAttribute)];
                     attrOrder.Order = TemplateDeck.GetPropertyOrder(name);
                     imageNum++;
                 }
@@ -1256,8 +1256,8 @@ namespace DeckDesigner
         {
             if(listListValues.Count > i)
             {
-                OrderedDictionary<string, TemplateImageListImage> erp = GetImageList(i);
-                return erp.GetKeyAt(listListValues[i]);
+                OrderedDictionary<string, TemplateImageListImage> imageList = GetImageList(i);
+                return imageList.GetKeyAt(listListValues[i]);
             }
             else
                 return "";
@@ -1269,10 +1269,10 @@ namespace DeckDesigner
         /// </summary>
         private void SetListString(int i, string value)
         {
-            OrderedDictionary<string, TemplateImageListImage> erp = GetImageList(i);
-            int erpIndex = erp.IndexOf(value);
-            listListValues[i] = erpIndex;
-            myLists[listListNames[i]] = erpIndex;
+            OrderedDictionary<string, TemplateImageListImage> imageList = GetImageList(i);
+            int keyIndex = imageList.IndexOf(value);
+            listListValues[i] = keyIndex;
+            myLists[listListNames[i]] = keyIndex;
         }
 
         [MyDisplayName]
