@@ -84,8 +84,8 @@ namespace DeckDesigner
 		protected string szName = "New Card";
 		protected CardTypes typeCard = CardTypes.Combat;
 		protected SpecialTypes typeSpecial = SpecialTypes.Normal;
-		protected string iAttack = "0";
-		protected string iDefend = "0";
+		protected string szAttack = "0";
+		protected string szDefend = "0";
 		#endregion
 		
 		#region int properties
@@ -492,11 +492,11 @@ namespace DeckDesigner
 		{
 			get
 			{
-				return iAttack;
+				return szAttack;
 			}
 			set
 			{
-				iAttack = value;
+				szAttack = value;
 				NotifyOwner();
 			}
 		}
@@ -506,11 +506,11 @@ namespace DeckDesigner
 		{
 			get
 			{
-				return iDefend;
+				return szDefend;
 			}
 			set
 			{
-				iDefend = value;
+				szDefend = value;
 				NotifyOwner();
 			}
 		}

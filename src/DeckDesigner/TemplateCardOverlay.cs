@@ -278,7 +278,7 @@ namespace DeckDesigner
 
                 StringFormat format = new StringFormat();
                 format.Alignment = text.Alignment;
-                format.LineAlignment = text.LineAligment;
+                format.LineAlignment = text.LineAlignment;
                 while (shrink && font.Size > 4 && g.MeasureString(label, font, (int)bounds.Width, format).Height > bounds.Height)
                 {
                     font = new Font(font.FontFamily, font.Size - 0.5f, font.Style);

@@ -369,10 +369,10 @@ namespace DeckDesigner
                     XmlNode cNode = subtype.SelectSingleNode("Cutout");
                     ReadShapes(cNode, tSubtype.Cutout);
 
-                    XmlNode properities = subtype.SelectSingleNode("Properties");
-                    if (properities != null)
+                    XmlNode subProperties = subtype.SelectSingleNode("Properties");
+                    if (subProperties != null)
                     {
-                        XmlNodeList names2 = properities.SelectNodes("Property");
+                        XmlNodeList names2 = subProperties.SelectNodes("Property");
                         // The owning face is passed so keys become (face type, subtype type,
                         // name).
                         ReadProperties(tFace, tSubtype.Type, names2, tSubtype.Properties);
@@ -600,13 +600,13 @@ namespace DeckDesigner
                 switch (alNode.InnerText)
                 {
                     case "Bottom":
-                        tText.LineAligment = StringAlignment.Far;
+                        tText.LineAlignment = StringAlignment.Far;
                         break;
                     case "Center":
-                        tText.LineAligment = StringAlignment.Center;
+                        tText.LineAlignment = StringAlignment.Center;
                         break;
                     default:
-                        tText.LineAligment = StringAlignment.Near;
+                        tText.LineAlignment = StringAlignment.Near;
                         break;
                 }
             }

@@ -9,7 +9,7 @@ namespace DeckDesigner
     public class TemplateText
     {
         public StringAlignment Alignment = StringAlignment.Near;
-        public StringAlignment LineAligment = StringAlignment.Near;
+        public StringAlignment LineAlignment = StringAlignment.Near;
         public TemplateFont Font;
         public string Label;
         public string Position;
