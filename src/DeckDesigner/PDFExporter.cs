@@ -132,11 +132,10 @@ namespace DeckDesigner
                 int cardsPerPage = 0;
                 int cardWidth = 156;
                 int cardHeight = 215;
-                // Centres the 3x3 grid on the page. 297 and 421 are about half the page width and
-                // height: 297-234=63 from the left, and the top row starts at
-                // 842-(421-322)-215=528.
-                int widthpos = 297 - cardWidth * col / 2;
-                int heightpos2 = PageHeight - (421 - cardHeight * row / 2) - cardHeight;
+                // Centres the 3x3 grid on the page. Half the page is 297 by 421 in whole points:
+                // 297-234=63 from the left, and the top row starts at 842-(421-322)-215=528.
+                int widthpos = PageWidth / 2 - cardWidth * col / 2;
+                int heightpos2 = PageHeight - (PageHeight / 2 - cardHeight * row / 2) - cardHeight;
                 int widthposOrig = widthpos;
                 int heightposOrig = heightpos2;
                 // Each card image is embedded once as "I2", "I3" and so on, then drawn card.Count
