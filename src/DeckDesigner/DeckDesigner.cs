@@ -31,9 +31,9 @@ namespace DeckDesigner
 		public Dictionary<string, byte []> GetAll ()
 		{
 			Dictionary<string, byte []> d = new Dictionary<string, byte []> ();
-			System.Collections.Generic.IEnumerator<Ionic.Zip.ZipEntry> ex = myZip.GetEnumerator ();
-			while (ex.MoveNext ()) {
-                Ionic.Zip.ZipEntry z = ex.Current;
+			System.Collections.Generic.IEnumerator<Ionic.Zip.ZipEntry> entries = myZip.GetEnumerator ();
+			while (entries.MoveNext ()) {
+                Ionic.Zip.ZipEntry z = entries.Current;
 				string name = z.FileName;
 				// Dictionary.Add throws on a duplicate key, so an archive holding two entries with
 				// the same FileName makes the whole call fail.

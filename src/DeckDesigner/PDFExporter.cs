@@ -346,11 +346,11 @@ namespace DeckDesigner
         private static Bitmap CreatePdfPiece(TemplateProperties card)
         {
             Image image = null;
-            ImageChoice image2 = card.GetImageProperty("Piece Image");
-            if (image2.iImage > 0)
+            ImageChoice choice = card.GetImageProperty("Piece Image");
+            if (choice.iImage > 0)
             {
                 // iImage is 1-based; 0 means no image chosen.
-                ImageListItem li = DesignerMain.TheImageList[image2.iImage - 1] as ImageListItem;
+                ImageListItem li = DesignerMain.TheImageList[choice.iImage - 1] as ImageListItem;
                 image = li.image.Clone() as Image;
             }
             int w = 80;
